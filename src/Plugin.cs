@@ -57,6 +57,17 @@ namespace PluginLibrary
             return 0;
         }
 
+		//--------------------------------------------------------
+		// Plugin_Start
+		//--------------------------------------------------------
+		virtual public int Plugin_Start()
+		{
+			Plugin_ThreadRun = true;
+			Plugin_ThreadHandle = new Thread(new ParameterizedThreadStart(Plugin_ThreadFunc));
+			Plugin_ThreadHandle.Start(this);
+			return 0;
+		}
+
         //--------------------------------------------------------
         // Plugin_Stop
         //--------------------------------------------------------
