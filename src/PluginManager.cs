@@ -55,6 +55,24 @@ namespace PluginLibrary
 			GC.SuppressFinalize(this);
 		}
 		//---------------------------------------
+		// PluginManager_RegisterPlugin
+		//---------------------------------------
+		public int PluginManager_RegisterPlugin(string name, Plugin plugin)
+		{
+			PluginInfo info;
+			int result = plugin.Plugin_Create(name, ManagerInfo, out info);
+			// A plugin refused by Plugin_Create is not kept.
+			if (result == 0)
+			{
+				PluginInstance item = new PluginInstance();
+				item.name = name;
+				item.assembly = plugin;
+				item.plugin_info = info;
+				plugin_list.Add(item);
+			}
+			return result;
+		}
+		//---------------------------------------
 		// PluginManager_StartPlugin
 		//---------------------------------------
 		public int PluginManager_StartPlugin(string name)
