@@ -98,8 +98,7 @@ namespace PluginLibrary
 				if (item != null && item.name == name)
 				{
 					// Only the first entry with this name is stopped.
-					item.assembly.Plugin_Stop();
-					break;
+					return item.assembly.Plugin_Stop();
 				}
 			}
 			return -1;
@@ -130,7 +129,7 @@ namespace PluginLibrary
 			//-------------------------------------
 			// exit
 			//-------------------------------------
-			return -1;
+			return plugin_list.RemoveAll(item => item.name.CompareTo(name) == 0) > 0 ? 0 : -1;
 		}
 	}
 }

@@ -19,7 +19,8 @@ namespace PluginLibrary.Tests
 			Assert.Equal(0, manager.PluginManager_RegisterPlugin("A", plugin));
 			Assert.Equal(0, manager.PluginManager_StartPlugin("A"));
 			Assert.True(SpinWait.SpinUntil(() => plugin.Ticks > 0, 2000));
-			manager.PluginManager_StopPlugin("A");
+			Assert.Equal(0, manager.PluginManager_StopPlugin("A"));
+			Assert.Equal(-1, manager.PluginManager_StopPlugin("B"));
 			Assert.False(plugin.Worker.IsAlive);
 		}
 
@@ -32,6 +33,20 @@ namespace PluginLibrary.Tests
 			PluginManager manager = NewManager(100);
 			manager.PluginManager_RegisterPlugin("A", new TestPlugin());
 			Assert.Equal(-1, manager.PluginManager_StartPlugin("B"));
+		}
+
+		[Fact]
+		public void Unregister_ReleasesOnceAndForgetsThePlugin()
+		{
+			TestPlugin plugin = new TestPlugin();
+			using (PluginManager manager = NewManager(100))
+			{
+				manager.PluginManager_RegisterPlugin("A", plugin);
+				Assert.Equal(0, manager.PluginManager_UnregisterPlugin("A"));
+				Assert.Equal(-1, manager.PluginManager_StartPlugin("A"));
+				Assert.Equal(-1, manager.PluginManager_UnregisterPlugin("B"));
+			}
+			Assert.Equal("Stop Destroy Cleanup ", plugin.Calls);
 		}
 
 		[Fact]
