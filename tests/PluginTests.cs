@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Threading;
 using System.Windows.Forms;
+using PluginHost;
 using PluginLibrary;
 using Xunit;
 
@@ -51,6 +52,23 @@ namespace PluginLibrary.Tests
 			Assert.Equal(new[] { "One", "Two" }, new[] { items[0].Text, items[1].Text });
 			items[1].PerformClick();
 			Assert.Equal("Two", clicked);
+		}
+
+		[Fact]
+		public void ExamplePlugin_HandsMenuToHostAndKeepsItsTicksThere()
+		{
+			PluginHostForm host = new PluginHostForm();
+			ExamplePlugin plugin = new ExamplePlugin();
+			using (PluginManager manager = new PluginManager(new PluginManagerInfo { version = 100, ApplicationCallback = host.ApplicationCallback }))
+			{
+				manager.PluginManager_RegisterPlugin("Alpha", plugin);
+				Assert.Equal("Alpha", host.MainMenuStrip.Items[0].Name);
+				Assert.Equal("0", plugin.ReadTicks());
+				manager.PluginManager_StartPlugin("Alpha");
+				Assert.True(SpinWait.SpinUntil(() => plugin.ReadTicks() == "1", 3000));
+				manager.PluginManager_UnregisterPlugin("Alpha");
+			}
+			Assert.Equal(-1, host.ApplicationCallback(ApplicationCallbackFunction.Types, null));
 		}
 	}
 }
