@@ -31,7 +31,8 @@ namespace PluginLibrary
 		//---------------------------------------
 		protected virtual void Dispose(Boolean disposing)
 		{
-			if (disposing)
+			// A second Dispose finds the list already dropped and does nothing.
+			if (disposing && plugin_list != null)
 			{
 				//--------------------------------
 				// remove all plugin instances
