@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace PluginLibrary
@@ -27,7 +26,7 @@ namespace PluginLibrary
 		}
 
 
-		public void PluginMenuAdd(string Text, EventHandler OnClick, [MarshalAs(UnmanagedType.U1)]bool EnableControl)
+		public void PluginMenuAdd(string Text, EventHandler OnClick, bool EnableControl)
 		{
 			ToolStripMenuItem item = new ToolStripMenuItem();
 			item.Text = Text;
