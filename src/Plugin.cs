@@ -49,9 +49,8 @@ namespace PluginLibrary
             // fill in plugin info structure
             //--------------------------------------
 
-            PluginInfo info = new PluginInfo();
-            pluginInfo = info;
-            info.version = 100;
+            pluginInfo = new PluginInfo();
+            pluginInfo.version = 100;
 
             // Zero means success; -1 means the host version is below 100.
             return 0;
